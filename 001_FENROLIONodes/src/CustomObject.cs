@@ -76,6 +76,10 @@ namespace FENROLIO.Nodes
 
 		public Boolean Valid = false;
 
+        // Composes each new CustomObject, so that its IHDEHost is filled and its handlers attach.
+        [Import]
+        public ICompositionService FCompositionService;
+
         #endregion fields & pins
         //called when data for any output pin is requested
         public void Evaluate(int SpreadMax)
@@ -94,7 +98,10 @@ namespace FENROLIO.Nodes
                 // A new instance is made only on a Construct bang. While valid, every other frame
                 // re-outputs the slice already stored.
                 if (FConstruct[0])
+                {
 					FOut[0] = new CustomObject();
+					FCompositionService.SatisfyImportsOnce(FOut[0]);
+                }
 				// else we return the same instance
             }
             else

@@ -2,6 +2,9 @@ using System.Reflection;
 
 using System.Runtime.CompilerServices;
 
+[assembly: AssemblyTitle(ThisAssembly.AssemblyTitle)]
+[assembly: AssemblyDescription(ThisAssembly.AssemblyDescription)]
+
 internal sealed class ThisAssembly
 {
     internal const string AssemblyCopyright = "Copyright © fenrolio group. All rights reserved.";

@@ -147,4 +147,76 @@ namespace DeckLinkAPI
         bmdDetectedVideoInputYCbCr422 = 1,
         bmdDetectedVideoInputRGB444 = 2,
     }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier, Guid("3F716FE0-F023-4111-BE5D-EF4414C05B17")]
+    public interface IDeckLinkVideoFrame
+    {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier, Guid("E43D5870-2894-11DE-8C30-0800200C9A66")]
+    public interface IDeckLinkAudioInputPacket
+    {
+    }
+
+    [TypeIdentifier("d864517a-edd5-466d-867d-c819f1c052bb", "DeckLinkAPI._BMDDisplayMode")]
+    public enum _BMDDisplayMode
+    {
+        bmdModeNTSC = 0x6E747363,
+        bmdModePAL = 0x70616C20,
+        bmdModeHD1080p30 = 0x48703330,
+        bmdModeHD1080i50 = 0x48693530,
+        bmdModeHD720p60 = 0x68703630,
+    }
+
+    [TypeIdentifier("d864517a-edd5-466d-867d-c819f1c052bb", "DeckLinkAPI._BMDPixelFormat")]
+    public enum _BMDPixelFormat
+    {
+        bmdFormat8BitYUV = 0x32767579,
+        bmdFormat8BitBGRA = 0x42475241,
+    }
+
+    [TypeIdentifier("d864517a-edd5-466d-867d-c819f1c052bb", "DeckLinkAPI._BMDDisplayModeSupport")]
+    public enum _BMDDisplayModeSupport
+    {
+        bmdDisplayModeNotSupported = 0,
+        bmdDisplayModeSupported = 1,
+        bmdDisplayModeSupportedWithConversion = 2,
+    }
+
+    [TypeIdentifier("d864517a-edd5-466d-867d-c819f1c052bb", "DeckLinkAPI._BMDVideoInputFlags")]
+    public enum _BMDVideoInputFlags
+    {
+        bmdVideoInputFlagDefault = 0,
+        bmdVideoInputEnableFormatDetection = 1,
+    }
+
+    [TypeIdentifier("d864517a-edd5-466d-867d-c819f1c052bb", "DeckLinkAPI._BMDVideoInputFormatChangedEvents")]
+    public enum _BMDVideoInputFormatChangedEvents
+    {
+        bmdVideoInputDisplayModeChanged = 1,
+        bmdVideoInputFieldDominanceChanged = 2,
+        bmdVideoInputColorspaceChanged = 4,
+    }
+
+    [TypeIdentifier("d864517a-edd5-466d-867d-c819f1c052bb", "DeckLinkAPI._BMDVideoOutputFlags")]
+    public enum _BMDVideoOutputFlags
+    {
+        bmdVideoOutputFlagDefault = 0,
+    }
+
+    [TypeIdentifier("d864517a-edd5-466d-867d-c819f1c052bb", "DeckLinkAPI._BMDFrameFlags")]
+    public enum _BMDFrameFlags
+    {
+        bmdFrameFlagDefault = 0,
+        bmdFrameFlagFlipVertical = 1,
+    }
+
+    [TypeIdentifier("d864517a-edd5-466d-867d-c819f1c052bb", "DeckLinkAPI._BMDOutputFrameCompletionResult")]
+    public enum _BMDOutputFrameCompletionResult
+    {
+        bmdOutputFrameCompleted = 0,
+        bmdOutputFrameDisplayedLate = 1,
+        bmdOutputFrameDropped = 2,
+        bmdOutputFrameFlushed = 3,
+    }
 }
