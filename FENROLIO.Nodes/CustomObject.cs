@@ -22,7 +22,7 @@ using FENROLIO.Utils.VMath;
 
 namespace FENROLIO.Nodes
 {
-    public class CustomObject : System.ComponentModel.Composition.IPartImportsSatisfiedNotification
+    public class CustomObject : IPartImportsSatisfiedNotification
     {
         [Import]
         public IHDEHost FHDEHost;
